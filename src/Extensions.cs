@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public static class TransformDeepChildExtension
+{
+    /// <summary>
+    /// Depth-first search that checks direct children first, then recurses into each child in
+    /// order.
+    /// </summary>
+    public static Transform FindDeepChild(this Transform aParent, string aName)
+    {
+        Transform result = aParent.Find(aName);
+        if(result != null)
+        {
+            return result;
+        }
+        foreach (Transform child in aParent)
+        {
+            result = child.FindDeepChild(aName);
+            if(result != null)
+            {
+                return result;
+            }
+        }
+        return null;
+    }
+}
+
+
+public static class ExtensionMethods
+{
+    /// <summary>
+    /// Linear remap from one range to another, e.g. 0 in -1..1 maps to 0 in -90..90. If from1
+    /// equals to1, the result divides by zero.
+    /// </summary>
+    public static float Map(this float value, float from1, float to1, float from2, float to2) =>
+    (value - from1) / (to1 - from1) * (to2 - from2) + from2;
+
+    public static Color SetA(this Color c, float a) =>
+        new Color(c.r, c.g, c.b, a);
+
+    /// <summary>
+    /// Throws on an empty array.
+    /// </summary>
+    public static T Random<T>(this T[] array) => array[UnityEngine.Random.Range(0, array.Length)];
+}
