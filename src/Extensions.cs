@@ -38,6 +38,14 @@ public static class ExtensionMethods
     public static Color SetA(this Color c, float a) =>
         new Color(c.r, c.g, c.b, a);
 
+    public static Vector3Int ToVector3(this Vector2Int v) => new Vector3Int(v.x, v.y, 0);
+
+    public static Vector2Int ToVector2(this Vector3Int v) => new Vector2Int(v.x, v.y);
+
+    public static Vector2 ToVector2(this Vector3 v) => new Vector2(v.x, v.y);
+
+    public static Vector3 SetY(this Vector3 v, float y) => new Vector3(v.x, y, v.z);
+
     /// <summary>
     /// Throws on an empty array.
     /// </summary>

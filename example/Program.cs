@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+Engine.Load(Scene.Build);
+string line;
+while (!Engine.quit && (line = Console.ReadLine()) != null)
+{
+    Engine.Play(line);
+}

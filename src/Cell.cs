@@ -1,0 +1,5 @@
+public class Cell
+{
+    public bool egg;
+    public bool dug;
+}
