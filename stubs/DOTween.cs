@@ -75,11 +75,13 @@ public class Sequence : Tween
 {
     internal Sequence() : base(null, 0, () => p => { }) { }
 
-    // An appended tween waits for the ones before it.
+    // An appended tween waits for the ones before it; the sequence is stepped after them.
     public Sequence Append(Tween tween)
     {
         tween.delay += duration;
         duration = tween.delay + tween.duration;
+        running.Remove(this);
+        running.Add(this);
         return this;
     }
 }

@@ -85,7 +85,7 @@ public static class Random
 {
     static System.Random rng = new();
     public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-    public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+    public static float Range(float min, float max) => min + rng.Next((1 << 24) + 1) / (float)(1 << 24) * (max - min);
     public static Vector2 insideUnitCircle => Polar(Range(0, 2 * MathF.PI), MathF.Sqrt(Range(0f, 1f)));
     static Vector2 Polar(float angle, float radius) => new Vector2(MathF.Cos(angle), MathF.Sin(angle)) * radius;
 }

@@ -148,7 +148,6 @@ public class GameTests
         Assert.Equal((1f, Vector3.zero), (Time.timeScale, camera.position));
         Assert.Matches(@"eggFlyOut(.|\n)*DiggletSprite.*layer UI(.|\n)*SpawnVFX(.|\n)*Top .* alpha 0 (.|\n)*DiggletSprite.*layer Default", Log());
 
-        // The next digglet follows this one.
         var digglet = Find<Digglet>().transform;
         Assert.Same(digglet, player.GetTargetForDigglet());
         var hopped = false;
