@@ -91,6 +91,7 @@ public class Digglet : MonoBehaviour
         // starts only after the last one ends.
         if (jumpTween == null || !jumpTween.IsPlaying())
         {
+            jumpTween?.Kill();
             jumpTween = sr.transform.DOLocalJump(Vector3.zero, 0.2f, 1, UnityEngine.Random.Range(0.18f, 0.22f)).SetAutoKill(false);
         }
     }

@@ -38,6 +38,8 @@ public class Tween
 
     public bool IsPlaying() => !done;
 
+    public void Kill() => done = true;
+
     bool Advance(float dt)
     {
         elapsed += dt;
