@@ -60,11 +60,9 @@ public class Digglet : MonoBehaviour
 
         // Animation is switched only on a change of moving state, so clips are not restarted each
         // step.
-        var moved = moving;
-
         if (Vector2.Distance(target.position.ToVector2(), rb.position) <= player.ps.diggletDistance)
         {
-            if (moved)
+            if (moving)
             {
                 moving = false;
                 spriteAnimator.SetAnim(animIdle);
@@ -73,7 +71,7 @@ public class Digglet : MonoBehaviour
             return;
         }
 
-        if (!moved)
+        if (!moving)
         {
             moving = true;
             spriteAnimator.SetAnim(animMoving);
