@@ -53,7 +53,7 @@ public class Egg : MonoBehaviour
 
         // Random direction scaled to length 1.5, so eggs always land 1.5 units away.
         // insideUnitCircle can return zero, which would make the division produce NaN.
-        var dir = ((Vector3)UnityEngine.Random.insideUnitCircle);
+        var dir = (Vector3)UnityEngine.Random.insideUnitCircle;
         dir /= dir.magnitude;
         dir *= 1.5f;
 
